@@ -517,9 +517,8 @@ namespace I2CWrapper
 					crude = "01,04,93,00,00,04";
 					break;
 				case 2:
-					// Substring(2,1) needs a hex form of at least three characters, but a byte
-					// gives at most two, so this case throws ArgumentOutOfRangeException.
-					crude = Convert.ToString(pmeter, 16).Substring(2, 1);
+					// pmeter goes in as two hex digits, e.g. 0x3C gives "01,04,93,01,3C,04".
+					crude = pmeter.ToString("X2");
 					crude = "01,04,93,01," + crude + ",04";
 					break;
 				case 3:
@@ -587,6 +586,114 @@ namespace I2CWrapper
 			// "01,1B,90,01,00,00,41,42,20,...,20,00,04".
 			content = "01,1B,90," + y + "," + x + "," + z + "," + hmm + "00,04";
 			TxString(content);
+		}
+
+		/// <summary>
+		/// Sends one command string of comma-separated hex bytes, e.g. "01,03,20,00,04", to the
+		/// dock. A string that does not parse, does not fit one transfer or is not written whole
+		/// sends nothing more and throws; after TxString_MaxErrors failures in a row the exception
+		/// is the fatal one.
+		/// </summary>
+		public unsafe void TxString(string rope)
+		{
+			Ti2ctrans trans = new Ti2ctrans();
+			trans.transtype = I2C_TRANS_NOADR;
+			trans.slvdevaddr = slaveaddress;
+			try
+			{
+				string[] parts = rope.Split(',');
+				byte[] frame = new byte[parts.Length];
+				int count = 0;
+				foreach (string part in parts)
+				{
+					// A trailing comma, as ByteArrayToFormattedString writes, leaves an empty part.
+					if (part.Trim().Length > 0)
+					{
+						frame[count++] = Convert.ToByte(part.Trim(), 16);
+					}
+				}
+				if (count > READ_BUFFER_SIZE)
+				{
+					throw new ArgumentException("More than " + READ_BUFFER_SIZE + " bytes in one transfer");
+				}
+				for (int i = 0; i < count; i++)
+				{
+					trans.data[i] = frame[i];
+				}
+				trans.wcount = (ushort)count;
+				int written = clUSBI2C.DAPI_WriteI2c(this.handle, ref trans);
+				if (written != count)
+				{
+					throw new DalrotroException("Dock " + this.dockingstationtoopen + " wrote " + written + " of " + count + " bytes");
+				}
+				TxString_Errors = 0;
+			}
+			catch (Exception ex)
+			{
+				TxString_Errors++;
+				if (TxString_Errors > TxString_MaxErrors)
+				{
+					throw new DalrotroTransmitFatalException("TxString failed " + TxString_Errors + " times: " + rope, ex);
+				}
+				throw new DalrotroTransmitException("TxString failed: " + rope, ex);
+			}
+		}
+
+		/// <summary>
+		/// Reads up to READ_BUFFER_SIZE bytes from the dock and returns each complete frame (01,
+		/// count byte L, L-1 bytes, 04 at index L+1) as its own array. Bytes that start no frame,
+		/// such as zero fill, are skipped; a frame not yet whole waits in usbbytes for the next
+		/// read. Returns true when at least one frame came.
+		/// </summary>
+		public unsafe bool RxString(out System.Collections.Generic.List<byte[]> frames)
+		{
+			frames = new System.Collections.Generic.List<byte[]>();
+			Ti2ctrans trans = new Ti2ctrans();
+			trans.transtype = I2C_TRANS_NOADR;
+			trans.slvdevaddr = slaveaddress;
+			trans.wcount = READ_BUFFER_SIZE;
+			int read = clUSBI2C.DAPI_ReadI2c(this.handle, ref trans);
+			for (int i = 0; i < read && usbtail < usbbytes.Length; i++)
+			{
+				usbbytes[usbtail++] = trans.data[i];
+			}
+			int head = 0;
+			while (head < usbtail)
+			{
+				if (usbbytes[head] != START_BYTE)
+				{
+					head++;
+					continue;
+				}
+				if (head + 1 >= usbtail)
+				{
+					break;
+				}
+				int stop = head + usbbytes[head + 1] + 1;
+				if (stop >= usbtail)
+				{
+					// Wait for the rest, unless the count byte promises more than usbbytes holds.
+					if (stop - head < usbbytes.Length)
+					{
+						break;
+					}
+					head++;
+				}
+				else if (usbbytes[stop] == END_BYTE)
+				{
+					byte[] frame = new byte[stop - head + 1];
+					Array.Copy(usbbytes, head, frame, 0, frame.Length);
+					frames.Add(frame);
+					head = stop + 1;
+				}
+				else
+				{
+					head++;
+				}
+			}
+			Array.Copy(usbbytes, head, usbbytes, 0, usbtail - head);
+			usbtail -= head;
+			return frames.Count > 0;
 		}
 
 		public void CloseInstance()
