@@ -219,7 +219,7 @@ namespace RFsynth6.ViewModel
             // Reads a static field by the selected name; the CanExecute check keeps the name
             // non-null.
             FieldInfo info = typeof(I2CWrapper.I2cCommandRF6000).GetField(value);
-            string ret = (string)info.GetValue(null);
+            string ret = info.GetValue(null).ToString();
             SendFormatted = ret;
             try
             {

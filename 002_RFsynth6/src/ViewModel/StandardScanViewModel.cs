@@ -219,7 +219,7 @@ namespace RFsynth6.ViewModel
 
             // Scan settings are pushed to the model only while no run is active. During a run, the
             // edit is stored but not applied.
-            if(mainModel.ActiveRunType == Model.ActiveRunType.Idle)
+            if(mainModel.SystemModelState == Model.SystemModelState.Idle)
             {
                 mainModel.UpdateScanSettings(Model.ActiveRunType.StandardScan);
             }
