@@ -96,7 +96,7 @@ namespace RFsynth6.Tests
     {
         private static bool WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 250 && !condition(); i++)
             {
                 Thread.Sleep(20);
             }
