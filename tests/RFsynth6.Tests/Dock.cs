@@ -1,6 +1,9 @@
 using System.Runtime.InteropServices;
 using Xunit;
 
+// The diagnostic log and TopLevelModel.Instance are shared by the whole process too.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RFsynth6.Tests
 {
     /// <summary>

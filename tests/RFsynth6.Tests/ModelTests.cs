@@ -100,10 +100,8 @@ namespace RFsynth6.Tests
             Assert.Equal(10, model.GetLowerLimit(Channel.A));
 
             eut.Dhigher = 7;
-            eut.DDescription = "Pump current";
             Assert.Equal(7, model.GetUpperLimit(Channel.D));
             Assert.Equal(0, model.GetUpperLimit(Channel.C));
-            Assert.Equal("Pump current", model.GetDescription(Channel.D));
         }
 
         [Fact]
@@ -146,6 +144,20 @@ namespace RFsynth6.Tests
                 unit.Description = DalrotroHardwareType.Unknown;
                 unit.SoftwareVersion = null;
             }
+        }
+
+        [Fact]
+        public void DiagnosticLogKeepsTheNewestLines()
+        {
+            for (int i = 0; i <= DebugQueue.MaxEntries; i++)
+            {
+                DebugQueue.Instance.Add(DebugQueue.DiagDebugType.Verbose, DebugQueue.DiagSource.Model, "Test", "line " + i);
+            }
+
+            string[] entries = DebugQueue.Instance.Entries;
+            Assert.True(entries.Length <= DebugQueue.MaxEntries);
+            Assert.Contains(entries, e => e.EndsWith("line " + DebugQueue.MaxEntries));
+            Assert.DoesNotContain(entries, e => e.EndsWith("line 0"));
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace Utility
             Frontend
         }
 
-        public const int MaxEntries = 1000;
+        internal const int MaxEntries = 1000;
         private static readonly DebugQueue instance = new DebugQueue();
         private readonly ConcurrentQueue<string> entries = new ConcurrentQueue<string>();
 
