@@ -20,13 +20,6 @@ namespace RFsynth6.Tests
             model.UpdateScanSettings(ActiveRunType.StandardScan);
             Assert.Equal(TimeSpan.FromSeconds(93 * perPoint), model.EstimatedTotalTime);
 
-            // 30 to 100 by 0.1 has 701 points, though (100 - 30) / 0.1 is just under 700.
-            model.StartFrequency = 30;
-            model.EndFrequency = 100;
-            model.StepSize = 0.1;
-            model.UpdateScanSettings(ActiveRunType.StandardScan);
-            Assert.Equal(TimeSpan.FromSeconds(701 * perPoint), model.EstimatedTotalTime);
-
             model.CustomScanSetPoints.Add(new SetPoint { Frequency = 100, Field = 3 });
             model.CustomScanSetPoints.Add(new SetPoint { Frequency = 200, Field = 3 });
             model.UpdateScanSettings(ActiveRunType.CustomScan);

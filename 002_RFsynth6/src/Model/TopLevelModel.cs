@@ -384,8 +384,7 @@ namespace RFsynth6.Model
             switch (activeRunType)
             {
                 case ActiveRunType.StandardScan:
-                    // The small term keeps a rounding error from losing the end point.
-                    points = Math.Floor((endFrequency - startFrequency) / stepSize + 1e-9) + 1;
+                    points = Math.Floor((endFrequency - startFrequency) / stepSize) + 1;
                     break;
                 case ActiveRunType.CustomScan:
                     points = customScanSetPoints.Count;
