@@ -40,6 +40,9 @@ namespace RFsynth6
                 selectPort.ShowDialog();
                 port = selectPort.Port;
             }
+            // Made before Connect: the screens' view models must hear the unit's type and version,
+            // which Connect asks for once.
+            MainWindow = new MainWindow();
             if (docks > 0)
             {
                 try
@@ -51,7 +54,6 @@ namespace RFsynth6
                     MessageBox.Show(ex.Message + "\nThe program goes on without hardware.", "RFsynth6: connection failed", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
-            MainWindow = new MainWindow();
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             MainWindow.Show();
         }

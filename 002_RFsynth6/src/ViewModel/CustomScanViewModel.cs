@@ -36,10 +36,10 @@ namespace RFsynth6.ViewModel
             {
                 _setpoints.Add(sp);
             }
-            ((INotifyPropertyChanged)SetPoints).PropertyChanged += new PropertyChangedEventHandler(SetPoints_Changed);
             // Replaces the local copy with the model's own collection, clamps every point and
             // hooks each point's change event.
             UpdateHandlers();
+            ((INotifyPropertyChanged)SetPoints).PropertyChanged += new PropertyChangedEventHandler(SetPoints_Changed);
             SetPoints.CollectionChanged += new NotifyCollectionChangedEventHandler(SetPoints_CollectionChanged);
 
             // Sorting happens in the default view, so the underlying collection keeps insertion
