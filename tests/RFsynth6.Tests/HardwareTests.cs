@@ -175,6 +175,25 @@ namespace RFsynth6.Tests
         }
 
         [Fact]
+        public void OverrideSetLaterConnectsTheDockAgain()
+        {
+            TopLevelModel model = ConnectWithPins("0x24");
+            HardwareWrapper first = model.Rf6;
+            try
+            {
+                model.OverrideHwType = DalrotroHardwareType.LETIS;
+
+                Assert.Equal(DalrotroHardwareType.LETIS, model.Rf6.HwType);
+                Assert.IsType<Letis>(model.Rf6.HwData);
+                Assert.False(first.Initialised);
+            }
+            finally
+            {
+                model.Rf6.Dispose();
+            }
+        }
+
+        [Fact]
         public void UnsupportedUnitIsReportedAndTheModelStaysUsable()
         {
             TopLevelModel model = new TopLevelModel();

@@ -21,6 +21,7 @@ namespace RFsynth6.Model
         private SystemModelState systemModelState = SystemModelState.Idle;
         private bool validPrescan;
         private DalrotroHardwareType overrideHwType = DalrotroHardwareType.Unknown;
+        private byte? dockPort;             // the dock Connect opened or tried; null before
         private bool ignoreIdleStatusUpdate;
         private bool debugDisplay;
 
@@ -118,12 +119,22 @@ namespace RFsynth6.Model
         }
 
         /// <summary>
-        /// Unknown means no override: Connect then takes the type the unit's pins give.
+        /// Unknown means no override: Connect then takes the type the unit's pins give. Once a
+        /// dock has been connected or tried, a new value disposes Rf6 and connects that dock again,
+        /// throwing Connect's exception when that fails.
         /// </summary>
         public DalrotroHardwareType OverrideHwType
         {
             get { return overrideHwType; }
-            set { overrideHwType = value; }
+            set
+            {
+                overrideHwType = value;
+                if (dockPort.HasValue)
+                {
+                    rf6.Dispose();
+                    Connect(dockPort.Value);
+                }
+            }
         }
 
         public bool IgnoreIdleStatusUpdate
@@ -404,6 +415,7 @@ namespace RFsynth6.Model
         /// </summary>
         public void Connect(byte port)
         {
+            dockPort = port;
             I2CInterface i2c = new I2CInterface(I2CPointer.Instance.Pointer, port);
             ulong identifier;
             i2c.ReadIoPorts(out identifier);

@@ -171,7 +171,15 @@ namespace RFsynth6.ViewModel
             get { return mainModel.OverrideHwType; }
             set
             {
-                mainModel.OverrideHwType = value;
+                // Connects the dock again; a failure is shown as the sends show theirs.
+                try
+                {
+                    mainModel.OverrideHwType = value;
+                }
+                catch (Exception e)
+                {
+                    SendFormatted = e.Message;
+                }
                 RaisePropertyChanged("OverrideHwType");
             }
         }
