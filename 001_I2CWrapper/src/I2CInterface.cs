@@ -289,8 +289,8 @@ namespace I2CWrapper
 		}
 
 		/// <summary>
-		/// Returns false with identifier 0 when the dock is not open or the port configuration call
-		/// fails.
+		/// Returns false with identifier 0 when the dock is not open or the port configuration or
+		/// read call fails.
 		/// </summary>
 		public unsafe bool ReadIoPorts(out ulong identifier)
 		{
@@ -309,7 +309,8 @@ namespace I2CWrapper
 				retval = clUSBI2C.DAPI_ReadIoPorts(this.handle, p);
 				// Only bits 2 to 7 of the port value are kept; for example a raw value of 0x1FF
 				// gives 0xFC.
-				identifier = (ulong)((long)(*(long*)p.ToPointer()) & 0xfcL);
+				if (retval)
+					identifier = (ulong)((long)(*(long*)p.ToPointer()) & 0xfcL);
 				// The unmanaged block is freed on this path only, and no exception handler
 				// surrounds the read.
 				System.Runtime.InteropServices.Marshal.FreeHGlobal(p);
@@ -393,9 +394,8 @@ namespace I2CWrapper
 					}
 					else
 					{
-						// When usbhead is already on a START_BYTE, the copy begins one byte before
-						// it.
-						StartIdx = usbhead - 1;
+						// When usbhead is already on a START_BYTE, the copy begins at it.
+						StartIdx = usbhead;
 					}
 				}
 				int nonzeroctr = 0;

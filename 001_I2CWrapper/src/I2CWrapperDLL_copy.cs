@@ -167,7 +167,7 @@ namespace I2CWrapper
 
         // utility function
         [DllImport("usbi2cio.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        unsafe internal static extern Int32 DAPI_ReadDebugBuffer(ref StringBuilder str,
+        unsafe internal static extern Int32 DAPI_ReadDebugBuffer(StringBuilder str,
             Int32 handle, Int32 length);
 
 

@@ -252,11 +252,10 @@ namespace I2CWrapper
         public static string WriteDalrotroUserString(string userString)
         {
             string converted = string.Empty;
-            // Text longer than 21 characters is cut to 20 and then padded back to 21 with a space,
-            // so character 21 becomes a space. Shorter text keeps all its characters.
+            // Text longer than 21 characters is cut to 21; shorter text is padded with spaces.
             if (userString.Length > 21)
             {
-                userString = userString.Substring(0, 20);
+                userString = userString.Substring(0, 21);
             }
 
             userString = userString.PadRight(21, ' ');
@@ -301,7 +300,7 @@ namespace I2CWrapper
             string converted = string.Empty;
             if (userString.Length > 21)
             {
-                userString = userString.Substring(0, 20);
+                userString = userString.Substring(0, 21);
             }
 
             userString = userString.PadRight(21, ' ');
