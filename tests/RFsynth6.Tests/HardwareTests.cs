@@ -60,7 +60,7 @@ namespace RFsynth6.Tests
             Decode(unit,
                 "01,04,CA,01,2C,05",    // wrong stop byte
                 "02,04,CA,01,2C,04",    // wrong start byte
-                "01,0E,C1,11",          // too short: throws inside the queue
+                "01,0E,C1,11",          // too short for its count byte
                 "01,03,C4,07,04");
 
             Assert.Equal(0, unit.RawMeasuredFactor);

@@ -53,6 +53,7 @@ namespace RFsynth6.Tests
         {
             TopLevelModel model = new TopLevelModel { FreqRangeMin = 80, FreqRangeMax = 1000, FieldRangeMin = 0, FieldRangeMax = 20 };
             SingleFrequencyViewModel single = new SingleFrequencyViewModel(model);
+            Assert.Equal(ModulationTypes.None, single.SelectedModulation.Modulation);
 
             single.FrequencySetPoint = 1200;
             Assert.Equal(1000, model.FrequencySetPoint);
@@ -131,6 +132,10 @@ namespace RFsynth6.Tests
                 unit.SoftwareVersion = "0.29";
                 controls.ForceUpdate.Execute(null);
                 Assert.All(controls.ModulationOptions, o => Assert.True(o.IsEnabled));
+
+                // Built on a model of its own, the controls have their list too.
+                ScanCommonControlsViewModel own = new ScanCommonControlsViewModel(new TopLevelModel());
+                Assert.Equal(ModulationTypes.None, own.SelectedModulation.Modulation);
             }
             finally
             {

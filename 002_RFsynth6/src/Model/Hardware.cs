@@ -353,6 +353,12 @@ namespace RFsynth6.Model
                 case "RawLsbDac":
                     RaisePropertyChanged("RawLsbDac");
                     break;
+                case "LastUpadteTimeDAC":
+                    RaisePropertyChanged("LastUpadteTimeDAC");
+                    break;
+                case "LastUpadteStatusAndHardwareType":
+                    RaisePropertyChanged("LastUpadteStatusAndHardwareType");
+                    break;
                 case "Feedback":
                     RaisePropertyChanged("Feedback");
                     break;
@@ -474,9 +480,9 @@ namespace RFsynth6.Model
                 lock (receivedMsgQueue.Owner._locker) softwareVersion = receivedMsgQueue.Owner.softwareVersion;
                 Console.WriteLine("GetSystemInfo: after lock");
             }
-            // Reaching zero means all five tries passed with no version; the caller is not told
+            // A version still empty means all five tries passed with none; the caller is not told
             // beyond the log.
-            if (timeOut <= 0)
+            if (string.Empty == softwareVersion)
             {
                 Utility.DebugQueue.Instance.Add(Utility.DebugQueue.DiagDebugType.Debug, Utility.DebugQueue.DiagSource.Model, nameof(GetSystemInfo), "Timedout");
                 Console.WriteLine(string.Format("GetSystemInfo : retry error {0},{1},{2}-{3}-", port, hwType, timeOut, softwareVersion));

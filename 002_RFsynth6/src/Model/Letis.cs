@@ -165,9 +165,8 @@ namespace RFsynth6.Model
                 return true;
 
             }
-            // Assumes the array is long enough for task[1]+1; a shorter array throws instead of
-            // returning true.
-            if (task[task[1] + 1] != 0x04)
+            // An array too short for index task[1]+1 is rejected too.
+            if (task[1] + 1 >= task.Length || task[task[1] + 1] != 0x04)
             {
                 DebugQueue.Instance.Add(DebugQueue.DiagDebugType.Debug, DebugQueue.DiagSource.Letis, "ReceivedInvalidMessage", "Invalid stop byte : " + I2cInterface.ByteArrayToString(task));
                 return true;

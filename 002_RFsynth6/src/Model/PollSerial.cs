@@ -60,7 +60,8 @@ namespace RFsynth6.Model {
                         // a tight loop.
                         Thread.Sleep(50);
                     }
-                } catch (Exception) {
+                } catch (Exception ex) {
+                    o.Instance.Add(DiagLevel.Error, DiagSource.RFModel, "PollLoop", port + " : " + ex.Message);
                     Thread.Sleep(500);
                 }
             }

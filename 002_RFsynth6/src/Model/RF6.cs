@@ -187,8 +187,8 @@ namespace RFsynth6.Model
                 return true;
 
             }
-            // The stop byte 0x04 sits at index task[1]+1; a frame too short for that index throws.
-            if (task[task[1] + 1] != 0x04)
+            // The stop byte 0x04 sits at index task[1]+1; a frame too short for it is rejected.
+            if (task[1] + 1 >= task.Length || task[task[1] + 1] != 0x04)
             {
                 DebugQueue.Instance.Add(DebugQueue.DiagDebugType.Debug, DebugQueue.DiagSource.PC, "ReceivedInvalidMessage", "Invalid stop byte : " + I2cInterface.ByteArrayToString(task));
                 return true;

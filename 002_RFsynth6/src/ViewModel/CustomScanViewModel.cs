@@ -37,10 +37,8 @@ namespace RFsynth6.ViewModel
                 _setpoints.Add(sp);
             }
             // Replaces the local copy with the model's own collection, clamps every point and
-            // hooks each point's change event.
+            // hooks each point's change event and the collection's.
             UpdateHandlers();
-            ((INotifyPropertyChanged)SetPoints).PropertyChanged += new PropertyChangedEventHandler(SetPoints_Changed);
-            SetPoints.CollectionChanged += new NotifyCollectionChangedEventHandler(SetPoints_CollectionChanged);
 
             // Sorting happens in the default view, so the underlying collection keeps insertion
             // order while the grid shows ascending frequency.
@@ -53,8 +51,8 @@ namespace RFsynth6.ViewModel
         }
 
         /// <summary>
-        /// Unhooks the old points before swapping collections so a point is never hooked twice and
-        /// fires its handler twice.
+        /// Unhooks the old points and collection before swapping collections so a point is never
+        /// hooked twice and fires its handler twice.
         /// </summary>
         private void UpdateHandlers()
         {
@@ -62,9 +60,12 @@ namespace RFsynth6.ViewModel
             {
                 sp.PropertyChanged -= new PropertyChangedEventHandler(SetPoints_Changed);
             }
-            // The new collection gets no collection-changed handler here, so rows added to it
-            // later are not watched.
+            ((INotifyPropertyChanged)SetPoints).PropertyChanged -= new PropertyChangedEventHandler(SetPoints_Changed);
+            SetPoints.CollectionChanged -= new NotifyCollectionChangedEventHandler(SetPoints_CollectionChanged);
             SetPoints = mainModel.CustomScanSetPoints;
+            // Rows added to the new collection later, and its Count, are watched too.
+            ((INotifyPropertyChanged)SetPoints).PropertyChanged += new PropertyChangedEventHandler(SetPoints_Changed);
+            SetPoints.CollectionChanged += new NotifyCollectionChangedEventHandler(SetPoints_CollectionChanged);
             CheckAllCells();
             RaisePropertyChanged("SetPoints");
             foreach (SetPoint sp in SetPoints)

@@ -71,15 +71,15 @@ namespace RFsynth6.ViewModel
             i2CListSimple = new ObservableCollection<string>();
             i2CListOneParam = new ObservableCollection<string>();
             // The command lists come from public members of the command type by reflection: every
-            // public field goes in the plain list, every public method with one parameter in the
-            // other.
+            // public field goes in the plain list, every public static method with one parameter in
+            // the other.
             Type I2cType = typeof(I2CWrapper.I2cCommandRF6000);
             FieldInfo[] fInfo = I2cType.GetFields();
             foreach (FieldInfo f in fInfo)
             {
                 I2CListSimple.Add(f.Name);
             }
-            MethodInfo[] methInfo = I2cType.GetMethods();
+            MethodInfo[] methInfo = I2cType.GetMethods(BindingFlags.Public | BindingFlags.Static);
 
             foreach (MethodInfo m in methInfo)
             {
@@ -319,13 +319,10 @@ namespace RFsynth6.ViewModel
             MethodInfo info = typeof(I2CWrapper.I2cCommandRF6000).GetMethod(selected);
             object[] parameters = { OneParam };
 
-            // Invoking the method and converting its result run outside the try, so failures there
-            // are not reported in SendFormatted.
-            string ret = info.Invoke(null, parameters).ToString();
-            SendFormatted = ret;
-
             try
             {
+                string ret = info.Invoke(null, parameters).ToString();
+                SendFormatted = ret;
                 mainModel.Rf6.TxString(ret);
             }
             catch (Exception e)

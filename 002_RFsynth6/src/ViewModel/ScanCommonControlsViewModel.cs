@@ -31,11 +31,10 @@ namespace RFsynth6.ViewModel
             }
             set
             {
-                if (value != selectedModulation)
+                // Null, as the view sets while the list is rebuilt, leaves the model's modulation.
+                if (value != selectedModulation && value != null)
                 {
                     selectedModulation = value;
-                    // Setting null throws here, because the new value is dereferenced before the
-                    // model is written.
                     mainModel.SelectedModulation = selectedModulation.Modulation;
                     RaisePropertyChanged("SelectedModulation");
                 }
@@ -122,12 +121,16 @@ namespace RFsynth6.ViewModel
             }
         }
 
-        /// <summary>
-        /// Only this constructor fills the option list, after the chained constructor has hooked
-        /// the model. A model change that arrives in between finds the list still null.
-        /// </summary>
         public ScanCommonControlsViewModel():this(Model.TopLevelModel.Instance)
         {
+        }
+
+        /// <summary>
+        /// Fills the option list before it hooks the model, so a model change never finds it null.
+        /// </summary>
+        public ScanCommonControlsViewModel(Model.TopLevelModel mainModel)
+        {
+            this.mainModel = mainModel;
             _modulationTypes = new ObservableCollection<ModulationOption>();
             foreach (Model.ModulationTypes modtype in Enum.GetValues(typeof(Model.ModulationTypes)))
             {
@@ -136,11 +139,6 @@ namespace RFsynth6.ViewModel
                 // arrives.
                 _modulationTypes.Add(new ModulationOption() { Modulation = modtype, IsEnabled = true });
             }
-        }
-
-        public ScanCommonControlsViewModel(Model.TopLevelModel mainModel)
-        {
-            this.mainModel = mainModel;
 
             mainModel.PropertyChanged += MainModel_PropertyChanged;
         }
@@ -175,6 +173,7 @@ namespace RFsynth6.ViewModel
                 case "RfDescription":
                 case "RfSoftwareVersion":
                     {
+                        RaisePropertyChanged("NewFirmware");
                         // This can be raised off the UI thread, and the list is bound to the view.
                         // Queuing the rebuild on the dispatcher keeps the collection changes on
                         // the UI thread.

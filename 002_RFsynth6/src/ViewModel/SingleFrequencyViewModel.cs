@@ -97,7 +97,7 @@ namespace RFsynth6.ViewModel
             }
             set
             {
-                if (value != selectedModulation) 
+                if (value != selectedModulation && value != null) 
                 { 
                     selectedModulation = value;
                     mainModel.SelectedModulation = selectedModulation.Modulation;
@@ -115,16 +115,16 @@ namespace RFsynth6.ViewModel
 
         public SingleFrequencyViewModel() : this(Model.TopLevelModel.Instance)
         {
-            _modulationTypes = new ObservableCollection<ModulationOption>();
-            foreach (Model.ModulationTypes modtype in Enum.GetValues(typeof(Model.ModulationTypes)))
-            {
-                _modulationTypes.Add(new ModulationOption() { Modulation = modtype, IsEnabled = true });
-            }
         }
 
         public SingleFrequencyViewModel(Model.TopLevelModel mainModel)
         {
             this.mainModel = mainModel;
+            _modulationTypes = new ObservableCollection<ModulationOption>();
+            foreach (Model.ModulationTypes modtype in Enum.GetValues(typeof(Model.ModulationTypes)))
+            {
+                _modulationTypes.Add(new ModulationOption() { Modulation = modtype, IsEnabled = true });
+            }
 
             mainModel.PropertyChanged += MainModel_PropertyChanged;
         }
