@@ -15,7 +15,7 @@
 #define MAX_DOCKS 8
 #define BUFFER_SIZE 4096
 
-/* Ti2ctrans of I2CWrapperDLL_copy.cs */
+/* Ti2ctrans of I2CWrapperDLL.cs */
 typedef struct
 {
     uint8_t transtype;
