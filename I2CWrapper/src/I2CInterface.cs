@@ -310,7 +310,7 @@ namespace I2CWrapper
 				// Only bits 2 to 7 of the port value are kept; for example a raw value of 0x1FF
 				// gives 0xFC.
 				if (retval)
-					identifier = (ulong)((long)(*(long*)p.ToPointer()) & 0xfcL);
+					identifier = (ulong)(*(long*)p.ToPointer() & 0xfcL);
 				// The unmanaged block is freed on this path only, and no exception handler
 				// surrounds the read.
 				System.Runtime.InteropServices.Marshal.FreeHGlobal(p);
@@ -320,8 +320,8 @@ namespace I2CWrapper
 
 		public void GetDeviceInfo(IntPtr Sdevinstptr)
 		{
-			LPDEVINFOGDI lPDEVINFOGDI = default(LPDEVINFOGDI);
-			clUSBI2C.DAPI_GetDeviceInfo("", ref lPDEVINFOGDI);
+			LPDEVINFOGDI deviceInfo = default(LPDEVINFOGDI);
+			clUSBI2C.DAPI_GetDeviceInfo("", ref deviceInfo);
 		}
 
 		public int GetNumberConnected()
