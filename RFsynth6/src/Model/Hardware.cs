@@ -41,8 +41,8 @@ namespace RFsynth6.Model
         private byte feedback;
         private byte rawMsbPrb;
         private byte rawLsbPrb;
-        private DateTime lastUpadteTimeDAC;
-        private DateTime lastUpadteStatusAndHardwareType;
+        private DateTime lastUpdateTimeDAC;
+        private DateTime lastUpdateStatusAndHardwareType;
         private double rawMeasuredFactor;
 
         /// <summary>
@@ -193,27 +193,27 @@ namespace RFsynth6.Model
                 }
             }
         }
-        public DateTime LastUpadteTimeDAC
+        public DateTime LastUpdateTimeDAC
         {
-            get { return lastUpadteTimeDAC; }
+            get { return lastUpdateTimeDAC; }
             set
             {
-                if (value != lastUpadteTimeDAC)
+                if (value != lastUpdateTimeDAC)
                 {
-                    lastUpadteTimeDAC = value;
-                    RaisePropertyChanged("LastUpadteTimeDAC");
+                    lastUpdateTimeDAC = value;
+                    RaisePropertyChanged("LastUpdateTimeDAC");
                 }
             }
         }
-        public DateTime LastUpadteStatusAndHardwareType
+        public DateTime LastUpdateStatusAndHardwareType
         {
-            get { return lastUpadteStatusAndHardwareType; }
+            get { return lastUpdateStatusAndHardwareType; }
             set
             {
-                if (value != lastUpadteStatusAndHardwareType)
+                if (value != lastUpdateStatusAndHardwareType)
                 {
-                    lastUpadteStatusAndHardwareType = value;
-                    RaisePropertyChanged("LastUpadteStatusAndHardwareType");
+                    lastUpdateStatusAndHardwareType = value;
+                    RaisePropertyChanged("LastUpdateStatusAndHardwareType");
                 }
             }
         }
@@ -353,11 +353,11 @@ namespace RFsynth6.Model
                 case "RawLsbDac":
                     RaisePropertyChanged("RawLsbDac");
                     break;
-                case "LastUpadteTimeDAC":
-                    RaisePropertyChanged("LastUpadteTimeDAC");
+                case "LastUpdateTimeDAC":
+                    RaisePropertyChanged("LastUpdateTimeDAC");
                     break;
-                case "LastUpadteStatusAndHardwareType":
-                    RaisePropertyChanged("LastUpadteStatusAndHardwareType");
+                case "LastUpdateStatusAndHardwareType":
+                    RaisePropertyChanged("LastUpdateStatusAndHardwareType");
                     break;
                 case "Feedback":
                     RaisePropertyChanged("Feedback");
@@ -459,7 +459,7 @@ namespace RFsynth6.Model
             Thread.MemoryBarrier();
 
             // Five tries at 500 ms give the unit roughly 2.5 s to answer before giving up.
-            int timeOut = 5;
+            int timeOut = RFsynth6Constants.RETRY_LIMIT;
             string softwareVersion = receivedMsgQueue.Owner.SoftwareVersion;
             while ((string.Empty == softwareVersion) && (timeOut > 0))
             {
@@ -517,13 +517,13 @@ namespace RFsynth6.Model
         {
             get { return hwData.RawLsbDac; }
         }
-        public DateTime LastUpadteTimeDAC
+        public DateTime LastUpdateTimeDAC
         {
-            get { return hwData.LastUpadteTimeDAC; }
+            get { return hwData.LastUpdateTimeDAC; }
         }
-        public DateTime LastUpadteStatusAndHardwareType
+        public DateTime LastUpdateStatusAndHardwareType
         {
-            get { return hwData.LastUpadteStatusAndHardwareType; }
+            get { return hwData.LastUpdateStatusAndHardwareType; }
         }
         public byte Feedback
         {

@@ -159,14 +159,14 @@ namespace RFsynth6.Model
         /// </summary>
         private bool ReceivedInvalidMessage(byte[] task)
         {
-            if (task[0] != 0x01)
+            if (task[0] != I2CInterface.START_BYTE)
             {
                 DebugQueue.Instance.Add(DebugQueue.DiagDebugType.Debug, DebugQueue.DiagSource.Letis, "ReceivedInvalidMessage", "Invalid first byte : " + I2cInterface.ByteArrayToString(task));
                 return true;
 
             }
             // An array too short for index task[1]+1 is rejected too.
-            if (task[1] + 1 >= task.Length || task[task[1] + 1] != 0x04)
+            if (task[1] + 1 >= task.Length || task[task[1] + 1] != I2CInterface.END_BYTE)
             {
                 DebugQueue.Instance.Add(DebugQueue.DiagDebugType.Debug, DebugQueue.DiagSource.Letis, "ReceivedInvalidMessage", "Invalid stop byte : " + I2cInterface.ByteArrayToString(task));
                 return true;

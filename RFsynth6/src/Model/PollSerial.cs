@@ -3,10 +3,10 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using System.Collections.Generic;
-using o = Utility.DebugQueue;
 using DiagLevel = Utility.DebugQueue.DiagDebugType;
 using DiagSource = Utility.DebugQueue.DiagSource;
 using I2CWrapper;
+using Utility;
 
 namespace RFsynth6.Model {
     /// <summary>
@@ -25,7 +25,7 @@ namespace RFsynth6.Model {
         public PollSerial(byte port, I2CInterface pI2cWrapper, ProducerConsumerQueue queue, ConcurrentQueue<string> messagesInDebug) {
             this.port = port;
             i2cWrapper = pI2cWrapper;
-            o.Instance.Add(DiagLevel.Verbose, DiagSource.RFModel, "PollSerial", "Starting thread");
+            DebugQueue.Instance.Add(DiagLevel.Verbose, DiagSource.RFModel, "PollSerial", "Starting thread");
 
             outputQueue = queue;
             debugQueue = messagesInDebug;
@@ -40,7 +40,7 @@ namespace RFsynth6.Model {
         }
 
         private void PollLoop() {
-            o.Instance.Add(DiagLevel.Verbose, DiagSource.RFModel, "PollLoop", "loop starting");
+            DebugQueue.Instance.Add(DiagLevel.Verbose, DiagSource.RFModel, "PollLoop", "loop starting");
             // The loop ends only when Dispose clears this flag; an iteration already in a sleep
             // finishes it first.
             while (runningFlag) {
@@ -49,7 +49,7 @@ namespace RFsynth6.Model {
                     if (i2cWrapper.RxString(out resultList)) {
                         foreach (var received in resultList) {
                             var s = I2cInterface.ByteArrayToFormattedString(received);
-                            o.Instance.Add(DiagLevel.Verbose, DiagSource.RFModel, "PollLoop",  port+ " : "+s);
+                            DebugQueue.Instance.Add(DiagLevel.Verbose, DiagSource.RFModel, "PollLoop",  port+ " : "+s);
                             // Each message goes to the processing queue before its text reaches
                             // the debug queue.
                             outputQueue.EnqueueTask(received);
@@ -61,11 +61,11 @@ namespace RFsynth6.Model {
                         Thread.Sleep(50);
                     }
                 } catch (Exception ex) {
-                    o.Instance.Add(DiagLevel.Error, DiagSource.RFModel, "PollLoop", port + " : " + ex.Message);
+                    DebugQueue.Instance.Add(DiagLevel.Error, DiagSource.RFModel, "PollLoop", port + " : " + ex.Message);
                     Thread.Sleep(500);
                 }
             }
-            o.Instance.Add(DiagLevel.Verbose, DiagSource.RFModel, "PollLoop", "loop exiting");
+            DebugQueue.Instance.Add(DiagLevel.Verbose, DiagSource.RFModel, "PollLoop", "loop exiting");
         }
 
         /// <summary>

@@ -120,7 +120,7 @@ namespace RFsynth6.Model
             lock (_locker)
             {
                 // Probe reading is task[13] high and task[14] low, e.g. 0x01, 0x2C gives 300.
-                Double measurenebt = (task[13] << 8) + task[14];
+                Double measurement = (task[13] << 8) + task[14];
                 Ctrl = task[3];
                 Attribute = task[4];
                 RawModulePower = task[6];
@@ -129,8 +129,8 @@ namespace RFsynth6.Model
                 Feedback = task[12];
                 RawMsbPrb = task[13];
                 RawLsbPrb = task[14];
-                RawMeasuredFactor = measurenebt;
-                LastUpadteTimeDAC = DateTime.Now;
+                RawMeasuredFactor = measurement;
+                LastUpdateTimeDAC = DateTime.Now;
             }
         }
         private void Handle0xC3(byte[] task)
@@ -140,7 +140,7 @@ namespace RFsynth6.Model
             {
                 Attribute = task[6];
                 C3CS2 = task[7];
-                LastUpadteStatusAndHardwareType = DateTime.Now;
+                LastUpdateStatusAndHardwareType = DateTime.Now;
             }
         }
         private void Handle0xC4(byte[] task)
@@ -170,25 +170,25 @@ namespace RFsynth6.Model
         {
             Console.WriteLine("RF6: Handle0xCA");
             // Same big-endian probe value as in 0xC1, but taken from bytes 3 and 4.
-            double measurenebt = (task[3] << 8) + task[4];
+            double measurement = (task[3] << 8) + task[4];
             lock (_locker)
             {
                 RawMsbPrb = task[3];
                 RawLsbPrb = task[4];
-                RawMeasuredFactor = measurenebt;
+                RawMeasuredFactor = measurement;
             }
         }
 
         private bool ReceivedInvalidMessage(byte[] task)
         {
-            if (task[0] != 0x01)
+            if (task[0] != I2CInterface.START_BYTE)
             {
                 DebugQueue.Instance.Add(DebugQueue.DiagDebugType.Debug, DebugQueue.DiagSource.PC, "ReceivedInvalidMessage", "Invalid first byte : " + I2cInterface.ByteArrayToString(task));
                 return true;
 
             }
             // The stop byte 0x04 sits at index task[1]+1; a frame too short for it is rejected.
-            if (task[1] + 1 >= task.Length || task[task[1] + 1] != 0x04)
+            if (task[1] + 1 >= task.Length || task[task[1] + 1] != I2CInterface.END_BYTE)
             {
                 DebugQueue.Instance.Add(DebugQueue.DiagDebugType.Debug, DebugQueue.DiagSource.PC, "ReceivedInvalidMessage", "Invalid stop byte : " + I2cInterface.ByteArrayToString(task));
                 return true;

@@ -102,7 +102,6 @@ namespace RFsynth6.Model
         {
             foreach (var value in Enum.GetValues(typeof(ProbeType)))
             {
-                ProbeType bu = (ProbeType)value;
                 cellCalibData.Add(string.Empty);
             }
         }

@@ -83,13 +83,11 @@ namespace RFsynth6.ViewModel
             switch (e.PropertyName)
             {
                 case "Field":
-                    SetPoint p = sender as SetPoint;
-                    CheckField(p);
+                    CheckField(sender as SetPoint);
                     UpdateScanSettings();
                     break;
                 case "Frequency":
-                    SetPoint p2 = sender as SetPoint;
-                    CheckFrequency(p2);
+                    CheckFrequency(sender as SetPoint);
                     UpdateScanSettings();
                     break;
                 case "Count":
