@@ -345,7 +345,6 @@ namespace I2CWrapper
 			bool exitloop = true;
 			bool exitloop2 = false;
 			int lastpointer = 0;
-			lastpointer = 0;
 			bool endofbuffer;
 			// lastpointer ends at the index of the last non-zero byte; the loop stops once usbhead
 			// reaches it.
@@ -569,7 +568,6 @@ namespace I2CWrapper
 				{
 					xx = "0" + xx;
 				}
-				Convert.ToString(dude[j], 16).ToUpper();
 				hmm = hmm + xx + ",";
 			}
 			// Line and style are prefixed with "0" in decimal and stay two digits only for values
